@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 using System.Runtime.CompilerServices;
 
-using S7Connector;
+using Callaren.CF.Communication.S7Connector;
 
 namespace Callaren.CF.Communication
 {
@@ -40,56 +40,56 @@ namespace Callaren.CF.Communication
              SPS = new S7Connector.TCPIP(CP_IP, 102, Tzeit, TsapE, TsapF);
          }
          public void Set_Licence(String Licence) {
-             S7Connector.Licence = Licence;
+             S7Connector.S7Connector.Licence = Licence;
          }
 
          public Object ag_Read(String DBNr, String anzby, String startad, String Datenart, String Spsart)
          {
                 inuse = true;
-                S7Connector.DataTypes Typ = S7Connector.DataTypes.Byte;
-                S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                S7Connector.DataTypes Typ = S7Connector.DataTypes.BYTE;
+                S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
 
                 switch (Datenart)
                 {
                     case "B":
-                        Typ = S7Connector.DataTypes.Byte;
+                        Typ = S7Connector.DataTypes.BYTE;
                         break;
                     case "C":
-                        Typ = S7Connector.DataTypes.Char;
+                        Typ = S7Connector.DataTypes.CHAR;
                         break;
                     case "D":
-                        Typ = S7Connector.DataTypes.DWord;
+                        Typ = S7Connector.DataTypes.DWORD;
                         break;
                     case "F":
-                        Typ = S7Connector.DataTypes.Real;
+                        Typ = S7Connector.DataTypes.REAL;
                         break;
                     case "I":
-                        Typ = S7Connector.DataTypes.Int;
+                        Typ = S7Connector.DataTypes.INT;
                         break;
                     case "W":
-                        Typ = S7Connector.DataTypes.Word;
+                        Typ = S7Connector.DataTypes.WORD;
                         break;
                     case "X":
-                        Typ = S7Connector.DataTypes.Bit;
+                        Typ = S7Connector.DataTypes.BOOL;
                         break;
                     case "T":
-                        Typ = S7Connector.DataTypes.Time;
+                        Typ = S7Connector.DataTypes.TIMEIEC32;
                         break;
                 }
                 //Paramterbeginn
                 switch (Spsart)
                 {
                     case "A":
-                        MType = S7Connector.MemmoryTypes.Q_memory_area;
+                        MType = S7Connector.MemmoryTypes.OUTPUTS;
                         break;
                     case "D":
-                        MType = S7Connector.MemmoryTypes.DB;
+                        MType = S7Connector.MemmoryTypes.DATABLOCK;
                         break;
                     case "E":
-                        MType = S7Connector.MemmoryTypes.I_memory_area;
+                        MType = S7Connector.MemmoryTypes.INPUTS;
                         break;
                     case "M":
-                        MType = S7Connector.MemmoryTypes.M_memory_area;
+                        MType = S7Connector.MemmoryTypes.FLAGS;
                         break;
                 }
                 Object Resultw = (Object)SPS.AG_Read(Convert.ToInt16(DBNr),Convert.ToInt32(startad), Convert.ToInt16(anzby), Typ, MType);
@@ -103,21 +103,21 @@ namespace Callaren.CF.Communication
              try
              {
                  inuse = true;
-                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
                  //Paramterbeginn
                  switch (Spsart)
                  {
                      case "A":
-                         MType = S7Connector.MemmoryTypes.Q_memory_area;
+                         MType = S7Connector.MemmoryTypes.OUTPUTS;
                          break;
                      case "D":
-                         MType = S7Connector.MemmoryTypes.DB;
+                         MType = S7Connector.MemmoryTypes.DATABLOCK;
                          break;
                      case "E":
-                         MType = S7Connector.MemmoryTypes.I_memory_area;
+                         MType = S7Connector.MemmoryTypes.INPUTS;
                          break;
                      case "M":
-                         MType = S7Connector.MemmoryTypes.M_memory_area;
+                         MType = S7Connector.MemmoryTypes.FLAGS;
                          break;
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, System.Text.Encoding.Default.GetBytes(wert));
@@ -137,21 +137,21 @@ namespace Callaren.CF.Communication
              try
              {
                  inuse = true;
-                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
                  //Paramterbeginn
                  switch (Spsart)
                  {
                      case "A":
-                         MType = S7Connector.MemmoryTypes.Q_memory_area;
+                         MType = S7Connector.MemmoryTypes.OUTPUTS;
                          break;
                      case "D":
-                         MType = S7Connector.MemmoryTypes.DB;
+                         MType = S7Connector.MemmoryTypes.DATABLOCK;
                          break;
                      case "E":
-                         MType = S7Connector.MemmoryTypes.I_memory_area;
+                         MType = S7Connector.MemmoryTypes.INPUTS;
                          break;
                      case "M":
-                         MType = S7Connector.MemmoryTypes.M_memory_area;
+                         MType = S7Connector.MemmoryTypes.FLAGS;
                          break;
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Byte[] { Convert.ToByte(wert) });
@@ -171,21 +171,21 @@ namespace Callaren.CF.Communication
              try
              {
                  inuse = true;
-                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
                  //Paramterbeginn
                  switch (Spsart)
                  {
                      case "A":
-                         MType = S7Connector.MemmoryTypes.Q_memory_area;
+                         MType = S7Connector.MemmoryTypes.OUTPUTS;
                          break;
                      case "D":
-                         MType = S7Connector.MemmoryTypes.DB;
+                         MType = S7Connector.MemmoryTypes.DATABLOCK;
                          break;
                      case "E":
-                         MType = S7Connector.MemmoryTypes.I_memory_area;
+                         MType = S7Connector.MemmoryTypes.INPUTS;
                          break;
                      case "M":
-                         MType = S7Connector.MemmoryTypes.M_memory_area;
+                         MType = S7Connector.MemmoryTypes.FLAGS;
                          break;
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Int16[] { Convert.ToInt16(wert) });
@@ -205,21 +205,21 @@ namespace Callaren.CF.Communication
              try
              {
                  inuse = true;
-                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
                  //Paramterbeginn
                  switch (Spsart)
                  {
                      case "A":
-                         MType = S7Connector.MemmoryTypes.Q_memory_area;
+                         MType = S7Connector.MemmoryTypes.OUTPUTS;
                          break;
                      case "D":
-                         MType = S7Connector.MemmoryTypes.DB;
+                         MType = S7Connector.MemmoryTypes.DATABLOCK;
                          break;
                      case "E":
-                         MType = S7Connector.MemmoryTypes.I_memory_area;
+                         MType = S7Connector.MemmoryTypes.INPUTS;
                          break;
                      case "M":
-                         MType = S7Connector.MemmoryTypes.M_memory_area;
+                         MType = S7Connector.MemmoryTypes.FLAGS;
                          break;
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Single[] { Single.Parse(wert) });
@@ -240,21 +240,21 @@ namespace Callaren.CF.Communication
              try
              {
                  inuse = true;
-                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DB;
+                 S7Connector.MemmoryTypes MType = S7Connector.MemmoryTypes.DATABLOCK;
                  //Paramterbeginn
                  switch (Spsart)
                  {
                      case "A":
-                         MType = S7Connector.MemmoryTypes.Q_memory_area;
+                         MType = S7Connector.MemmoryTypes.OUTPUTS;
                          break;
                      case "D":
-                         MType = S7Connector.MemmoryTypes.DB;
+                         MType = S7Connector.MemmoryTypes.DATABLOCK;
                          break;
                      case "E":
-                         MType = S7Connector.MemmoryTypes.I_memory_area;
+                         MType = S7Connector.MemmoryTypes.INPUTS;
                          break;
                      case "M":
-                         MType = S7Connector.MemmoryTypes.M_memory_area;
+                         MType = S7Connector.MemmoryTypes.FLAGS;
                          break;
                  }
                  Boolean wert2 = wert == "1" || wert.ToLower()=="true";

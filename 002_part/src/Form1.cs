@@ -145,6 +145,7 @@ namespace SmartDeviceProject
             this.BTN_TCP_Close.Size = new Size(103, 40);
             this.BTN_TCP_Close.TabIndex = 20;
             this.BTN_TCP_Close.Text = "TCP_Close";
+            this.BTN_TCP_Close.Click += new EventHandler(this.BTN_TCP_Close_Click);
             // 
             // CB_SPS_Type_TCP
             // 
@@ -356,7 +357,14 @@ namespace SmartDeviceProject
 
         private void BTN_TCP_Close_Click(object sender, EventArgs e)
         {
-           
+            try
+            {
+                SPS.Close();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+            }
         }
 
         private void CB_SPS_Type_TCP_SelectedIndexChanged(object sender, EventArgs e)
