@@ -106,17 +106,17 @@ namespace Callaren.CF.Communication.S7Connector
                 byte[] item = counting ? Item((byte)Area, n / 2, DBNr, Area, Start + done / 2)
                     : Item(0x02, n, DBNr, Area, (Start + done) * 8);
                 if (Function == ReadVar)
-                {
                     Array.Copy(Job(ReadVar, item, new byte[0]), 25, Data, done, n);
-                    continue;
+                else
+                {
+                    int length = counting ? n : n * 8;
+                    byte[] payload = new byte[4 + n];
+                    payload[1] = (byte)(counting ? 0x09 : 0x04);
+                    payload[2] = (byte)(length >> 8);
+                    payload[3] = (byte)length;
+                    Array.Copy(Data, done, payload, 4, n);
+                    Job(WriteVar, item, payload);
                 }
-                int length = counting ? n : n * 8;
-                byte[] payload = new byte[4 + n];
-                payload[1] = (byte)(counting ? 0x09 : 0x04);
-                payload[2] = (byte)(length >> 8);
-                payload[3] = (byte)length;
-                Array.Copy(Data, done, payload, 4, n);
-                Job(WriteVar, item, payload);
             }
         }
 
