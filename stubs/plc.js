@@ -19,18 +19,18 @@ function area(tag, offset, size) {
 server.SetResourceless(true);
 server.on('readWrite', function (sender, operation, tag, buffer, callback) {
     if (tag.WordLen === 0x01) { // one bit at bit address Start
-        var mem = area(tag, tag.Start >> 3, 1), mask = 1 << (tag.Start & 7);
+        var at = tag.Start >> 3, mask = 1 << (tag.Start & 7), bits = area(tag, at, 1);
         if (operation === server.operationRead)
-            return callback(Buffer.from([(mem[tag.Start >> 3] & mask) ? 1 : 0]));
-        mem[tag.Start >> 3] = buffer[0] & 1 ? mem[tag.Start >> 3] | mask : mem[tag.Start >> 3] & ~mask;
+            return callback(Buffer.from([(bits[at] & mask) ? 1 : 0]));
+        bits[at] = buffer[0] & 1 ? bits[at] | mask : bits[at] & ~mask;
         return callback();
     }
     // timers and counters: Start is the element number, 2 bytes an element; anything else: bytes from Start
     var offset = (tag.WordLen === 0x1C || tag.WordLen === 0x1D) ? tag.Start * 2 : tag.Start;
-    var mem = area(tag, offset, buffer.length);
+    var bytes = area(tag, offset, buffer.length);
     if (operation === server.operationRead)
-        return callback(Buffer.from(mem.subarray(offset, offset + buffer.length)));
-    buffer.copy(mem, offset);
+        return callback(Buffer.from(bytes.subarray(offset, offset + buffer.length)));
+    buffer.copy(bytes, offset);
     return callback();
 });
 
