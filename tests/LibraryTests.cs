@@ -51,6 +51,20 @@ namespace Tests
         }
 
         [Fact]
+        public void WhatIsReadWritesBackTheSameBytes()
+        {
+            byte[] raw = { 0x41, 0x2A, 0x51, 0x05, 0x26, 0x5C, 0x00, 0xA4 };
+            plc.AG_Write(8, 0, MemmoryTypes.DATABLOCK, raw);
+            var reads = new (DataTypes Type, int Start, short Count)[] {
+                (DataTypes.CHAR, 0, 1), (DataTypes.DATE, 1, 1), (DataTypes.TIME_OF_DAY, 3, 1), (DataTypes.BOOL, 58, 6) };
+            Array[] values = reads.Select(r => (Array)plc.AG_Read(8, r.Start, r.Count, r.Type, MemmoryTypes.DATABLOCK)).ToArray();
+            plc.AG_Write(8, 0, MemmoryTypes.DATABLOCK, new byte[8]);
+            for (int i = 0; i < reads.Length; i++)
+                plc.AG_Write(8, reads[i].Start, MemmoryTypes.DATABLOCK, values[i]);
+            Assert.Equal(raw, plc.AG_Read(8, 0, 8, DataTypes.BYTE, MemmoryTypes.DATABLOCK));
+        }
+
+        [Fact]
         public void CountLargerThanOnePduIsSplit()
         {
             ushort[] values = Enumerable.Range(0, 2500).Select(i => (ushort)(i * 7)).ToArray();

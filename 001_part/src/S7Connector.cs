@@ -63,7 +63,7 @@ namespace Callaren.CF.Communication.S7Connector
         public abstract object AG_Read(short DBNr, int Start, short Count, DataTypes Type, MemmoryTypes Area);
 
         /// <summary>
-        /// Writes the values one after another from Start.
+        /// Writes the values one after another from Start (a bit address for bools).
         /// </summary>
         public abstract void AG_Write(short DBNr, int Start, MemmoryTypes Area, Array Values);
 

@@ -83,6 +83,12 @@ namespace Callaren.CF.Communication.S7Connector
 
         public override void AG_Write(short DBNr, int Start, MemmoryTypes Area, Array Values)
         {
+            if (Values is bool[] bits)
+            {
+                for (int i = 0; i < bits.Length; i++)
+                    AG_Write(DBNr, Start + i, Area, bits[i]);
+                return;
+            }
             List<byte> data = new List<byte>();
             foreach (object value in Values)
                 data.AddRange(Encode(value));
@@ -230,6 +236,9 @@ namespace Callaren.CF.Communication.S7Connector
             switch (Value)
             {
                 case byte b: return new byte[] { b };
+                case char ch: return new byte[] { (byte)ch };
+                case DateTime date: return BigEndian((date - new DateTime(1990, 1, 1)).Days, 2);
+                case TimeSpan time: return BigEndian((long)time.TotalMilliseconds, 4);
                 case ushort w: return BigEndian(w, 2);
                 case short i: return BigEndian(i, 2);
                 case uint d: return BigEndian(d, 4);
