@@ -522,8 +522,8 @@ namespace SmartDeviceProject
                         SPS.AG_Write(DBNr, startAddress, Read_Selected_MemmoryType, t2);
                         break;
                     case "COUNTER":
-                        Callaren.CF.Communication.S7Connector.Counter[] t3 = new Callaren.CF.Communication.S7Connector.Counter[1];
-                        t3[0] = new Counter((int)Convert.ToInt16(TB_Value.Text));
+                        Counter[] t3 = new Counter[1];
+                        t3[0] = new Counter(Convert.ToInt16(TB_Value.Text));
                         SPS.AG_Write(DBNr, startAddress, Read_Selected_MemmoryType, t3);
                         break;
                     case "BOOL":
