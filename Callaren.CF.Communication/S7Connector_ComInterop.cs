@@ -92,14 +92,13 @@ namespace Callaren.CF.Communication
                         MType = S7Connector.MemmoryTypes.FLAGS;
                         break;
                 }
-                Object Resultw = (Object)SPS.AG_Read(Convert.ToInt16(DBNr),Convert.ToInt32(startad), Convert.ToInt16(anzby), Typ, MType);
+                Object Resultw = SPS.AG_Read(Convert.ToInt16(DBNr),Convert.ToInt32(startad), Convert.ToInt16(anzby), Typ, MType);
                 inuse = false;
                 return Resultw;
             }
 
          public Boolean ag_WriteS(String db, String startad, String wert, String Spsart)
          {
-             Boolean ret = true;
              try
              {
                  inuse = true;
@@ -122,18 +121,16 @@ namespace Callaren.CF.Communication
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, System.Text.Encoding.Default.GetBytes(wert));
                  inuse = false;
-                return ret;
+                return true;
              }
              catch (Exception errinf)
              {
                  inuse = false;
-                 ret = false;
-                 return ret;
+                 return false;
              }
          }
          public Boolean ag_WriteB(String db, String startad, String wert, String Spsart)
          {
-             Boolean ret = true;
              try
              {
                  inuse = true;
@@ -156,18 +153,16 @@ namespace Callaren.CF.Communication
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Byte[] { Convert.ToByte(wert) });
                  inuse = false;
-                return ret;
+                return true;
              }
              catch (Exception errinf)
              {
                  inuse = false;
-                 ret = false;
-                 return ret;
+                 return false;
              }
          }
          public Boolean ag_WriteW(String db, String startad, String wert, String Spsart)
          {
-             Boolean ret = true;
              try
              {
                  inuse = true;
@@ -190,18 +185,16 @@ namespace Callaren.CF.Communication
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Int16[] { Convert.ToInt16(wert) });
                  inuse = false;
-                return ret;
+                return true;
              }
              catch (Exception errinf)
              {
                  inuse = false;
-                 ret = false;
-                 return ret;
+                 return false;
              }
          }
          public Boolean ag_WriteF(String db, String startad, String wert, String Spsart)
          {
-             Boolean ret = true;
              try
              {
                  inuse = true;
@@ -224,19 +217,17 @@ namespace Callaren.CF.Communication
                  }
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad), MType, new Single[] { Single.Parse(wert) });
                  inuse = false;
-                return ret;
+                return true;
              }
              catch (Exception errinf)
              {
                  inuse = false;
-                 ret = false;
-                 return ret;
+                 return false;
              }
          }
          public Boolean ag_WriteX(String db, String startad, String wert, String Spsart, String Bitadd)
          {
 
-             Boolean ret = true;
              try
              {
                  inuse = true;
@@ -261,13 +252,12 @@ namespace Callaren.CF.Communication
                  
                  SPS.AG_Write(Convert.ToInt16(db), Convert.ToInt32(startad) * 8 + Convert.ToInt32(Bitadd), MType, wert2);
                  inuse = false;
-                 return ret;
+                 return true;
              }
              catch (Exception errinf)
              {
                  inuse = false;
-                 ret = false;
-                 return ret;
+                 return false;
              }
          }
     }
