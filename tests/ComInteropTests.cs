@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The COM wrapper's jobs, used through its interface as a COM caller does.
+    /// What the COM wrapper does, used through its interface as a COM caller does.
     /// </summary>
     [Collection("PLC")]
     public class ComInteropTests

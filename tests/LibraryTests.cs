@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules of the library that the jobs rest on, against the stand-in PLC.
+    /// The rules of the library that reading and writing rest on, against the stand-in PLC.
     /// </summary>
     [Collection("PLC")]
     public class LibraryTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The program's jobs through Form1, shown under an X display, its fields filled and its buttons clicked.
+    /// What the program does, through Form1, shown under an X display, its fields filled and its buttons clicked.
     /// </summary>
     [Collection("PLC")]
     public class ProgramTests : IDisposable
@@ -52,7 +52,7 @@ namespace Tests
         {
             Assert.Equal("S7Connector", form.Text);
             Assert.Equal(new[] { "Init", "AG-Functions" }, Field<TabControl>("tabControl1").TabPages.Cast<TabPage>().Select(p => p.Text));
-            Assert.Equal("nur Demo", Callaren.CF.Communication.S7Connector.S7Connector.Licence);
+            Assert.Equal("nur Demo", S7Connector.Licence);
             ComboBox series = Field<ComboBox>("CB_SPS_Type_TCP"), types = Field<ComboBox>("CB_DataType_Read"), areas = Field<ComboBox>("CB_MemmoryType_Read");
             Assert.Equal(4, series.Items.Count);
             Assert.Equal(12, types.Items.Count);
