@@ -19,6 +19,9 @@ namespace Callaren.CF.Communication.S7Connector
         // S5TIME time bases in ms
         static readonly long[] S5TimeBases = { 10, 100, 1000, 10000 };
 
+        // day 0 of an S7 DATE
+        static readonly DateTime DateBase = new DateTime(1990, 1, 1);
+
         Socket socket;
         int PduSize;
         ushort PduReference;
@@ -223,7 +226,7 @@ namespace Callaren.CF.Communication.S7Connector
                 case DataTypes.INT: return (short)Value;
                 case DataTypes.DWORD: return (uint)Value;
                 case DataTypes.REAL: return BitConverter.ToSingle(BitConverter.GetBytes((uint)Value), 0);
-                case DataTypes.DATE: return new DateTime(1990, 1, 1).AddDays(Value);
+                case DataTypes.DATE: return DateBase.AddDays(Value);
                 case DataTypes.TIME_OF_DAY: return TimeSpan.FromMilliseconds(Value);
                 case DataTypes.S5TIME: return new S5Time(TimeSpan.FromMilliseconds(FromBcd(Value) * S5TimeBases[Value >> 12 & 3]));
                 case DataTypes.TIMEIEC32: return new TimeIEC32(TimeSpan.FromMilliseconds((int)Value));
@@ -237,7 +240,7 @@ namespace Callaren.CF.Communication.S7Connector
             {
                 case byte b: return new byte[] { b };
                 case char ch: return new byte[] { (byte)ch };
-                case DateTime date: return BigEndian((date - new DateTime(1990, 1, 1)).Days, 2);
+                case DateTime date: return BigEndian((date - DateBase).Days, 2);
                 case TimeSpan time: return BigEndian((long)time.TotalMilliseconds, 4);
                 case ushort w: return BigEndian(w, 2);
                 case short i: return BigEndian(i, 2);
